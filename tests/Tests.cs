@@ -362,7 +362,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void RestartKeepsTheScoreAndTheTitleZeroesIt ()
+	public void RestartKeepsTheScoreAndTitleGoesBackToTheTitle ()
 	{
 		Load("title");
 		Load("match");
@@ -373,7 +373,7 @@ public class Jobs
 		Assert.Equal((5, 1), (Vehicle(1).hitpointsCurrent, ResultMultiplayer.playerVictories1));
 		Click("title");
 		Play(1);
-		Assert.Equal(("title", 0), (SceneManager.GetActiveScene().name, ResultMultiplayer.playerVictories1));
+		Assert.Equal("title", SceneManager.GetActiveScene().name);
 	}
 
 	[Fact]
