@@ -74,9 +74,9 @@ public class GearMain: MonoBehaviour
 			switch (pathCurrent.intFunction)
 			{
 				default:
-					// A node with no action (-1) only shakes on the frame a key goes down, not
-					// every held frame.
-					if (Input.anyKeyDown)
+					// A node with no action (-1) only shakes on the frame the action key goes down,
+					// not every held frame.
+					if ((Input.GetKeyDown(KeyCode.Space) && intPlayerNumber is 0) || ((Input.GetKeyDown(KeyCode.RightControl) || Input.GetKeyDown(KeyCode.RightCommand)) && intPlayerNumber is 1))
 					{
 						GearMoveError();
 					}

@@ -208,6 +208,10 @@ public class PlayerVehicle: MonoBehaviour
 				{
 					currentSpeed += Time.deltaTime * accelerationRate / 2;
 				}
+				else
+				{
+					currentSpeed = maxSpeed / 2;
+				}
 				break;
 
 			case 2:
@@ -221,6 +225,10 @@ public class PlayerVehicle: MonoBehaviour
 				if (currentSpeed > (-maxSpeed / 2))
 				{
 					currentSpeed -= Time.deltaTime * accelerationRate / 2;
+				}
+				else
+				{
+					currentSpeed = -maxSpeed / 2;
 				}
 				break;
 					

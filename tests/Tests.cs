@@ -177,9 +177,9 @@ public class Jobs
 	[Theory]
 	[InlineData(0, 0f, 30f)]
 	[InlineData(1, 0f, 150f)]
-	[InlineData(2, 1.3f, 270f)]
+	[InlineData(2, 1.25f, 270f)]
 	[InlineData(3, 2.6f, 270f)]
-	[InlineData(4, -1.3f, 270f)]
+	[InlineData(4, -1.25f, 270f)]
 	[InlineData(5, -2.6f, 270f)]
 	public void DrivingTurnsOrReachesItsCappedSpeedWithTheEngineSoundAndStopsWhenReleased (int action, float speed, float heading)
 	{

@@ -1,7 +1,6 @@
 // A plain stand-in for the Unity engine: values, time, input and the application. It is not Unity.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -87,7 +86,6 @@ namespace UnityEngine
 
 		public static bool GetKey (KeyCode key) => held.Contains(key);
 		public static bool GetKeyDown (KeyCode key) => held.Contains(key) && !heldBefore.Contains(key);
-		public static bool anyKeyDown => held.Any(key => !heldBefore.Contains(key));
 	}
 
 	public static class Application
