@@ -20,14 +20,14 @@ public class Rocket : MonoBehaviour
 			{
 				// Absolute dot of the two rotations measures how aligned the rocket and vehicle
 				// headings are.
-				float angle = Mathf.Abs(Quaternion.Dot(transform.rotation, vehicle.transform.rotation));
-				// Angle below 0.5 passes an active shield and hits.
-				if (vehicle.shieldDurationCurrent < 0 || (vehicle.shieldDurationCurrent > 0 && angle < 0.5f))
+				float alignment = Mathf.Abs(Quaternion.Dot(transform.rotation, vehicle.transform.rotation));
+				// Alignment below 0.5 passes an active shield and hits.
+				if (vehicle.shieldDurationCurrent < 0 || (vehicle.shieldDurationCurrent > 0 && alignment < 0.5f))
 				{
 					vehicle.TakeDamage();
 					Detonate();
 				}
-				else if (vehicle.shieldDurationCurrent > 0 && angle > 0.5f)
+				else if (vehicle.shieldDurationCurrent > 0 && alignment > 0.5f)
 				{
 					// Otherwise the shield turns the rocket 180 degrees, sending it back on its
 					// path without detonating.
