@@ -148,8 +148,7 @@ public class PlayerVehicle: MonoBehaviour
 		// negative.
 		if (hitpointsCurrent == 0)
 		{
-			var sprites = GetComponentsInChildren<SpriteRenderer>();
-			foreach (SpriteRenderer sprite in sprites)
+			foreach (SpriteRenderer sprite in GetComponentsInChildren<SpriteRenderer>())
 			{
 				Color tempColor = sprite.color;
 				tempColor.r *= 0.2f;
