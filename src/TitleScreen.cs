@@ -32,9 +32,9 @@ public class TitleScreen: MonoBehaviour
 		Application.Quit();
 	}
 
-	public void ToggleObjectActivity (GameObject x)
+	public void ToggleObjectActivity (GameObject target)
 	{
-		x.SetActive(!x.activeSelf);
+		target.SetActive(!target.activeSelf);
 	}
 
 	public void EasterEgg()
